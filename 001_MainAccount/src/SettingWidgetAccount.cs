@@ -21,6 +21,7 @@ namespace MainAccount
         protected override void OnCreate()
         {
             base.OnCreate();
+            Window.Instance.KeyEvent += OnKeyEvent;
         }
 
         public void OnKeyEvent(object sender, Window.KeyEventArgs e)

@@ -1,0 +1,160 @@
+// Stand-in for the UI toolkit's value types and layouts: plain values, nothing is computed from them.
+using System;
+using System.Globalization;
+using Tizen.NUI.BaseComponents;
+
+namespace Tizen.NUI
+{
+    public class Color
+    {
+        public Color(float r, float g, float b, float a)
+        {
+            R = r;
+            G = g;
+            B = b;
+            A = a;
+        }
+
+        /// <summary>A colour from "#RRGGBB" or "#RRGGBBAA".</summary>
+        public Color(string hex)
+        {
+            float Part(int index) => index + 2 <= hex.Length ? int.Parse(hex.Substring(index, 2), NumberStyles.HexNumber) / 255f : 1f;
+            R = Part(1);
+            G = Part(3);
+            B = Part(5);
+            A = Part(7);
+        }
+
+        public float R { get; }
+        public float G { get; }
+        public float B { get; }
+        public float A { get; }
+
+        public static readonly Color Transparent = new Color(0, 0, 0, 0);
+        public static readonly Color White = new Color(1, 1, 1, 1);
+        public static readonly Color Black = new Color(0, 0, 0, 1);
+    }
+
+    public class Size2D
+    {
+        public Size2D(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        public int Width { get; set; }
+        public int Height { get; set; }
+    }
+
+    public class Position
+    {
+        public Position(float x, float y, float z)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        public float X { get; }
+        public float Y { get; }
+        public float Z { get; }
+    }
+
+    public static class PivotPoint
+    {
+        public static readonly Position Center = new Position(0.5f, 0.5f, 0.5f);
+    }
+
+    public class Extents
+    {
+        public Extents(ushort start, ushort end, ushort top, ushort bottom)
+        {
+            Start = start;
+            End = end;
+            Top = top;
+            Bottom = bottom;
+        }
+
+        public ushort Start { get; }
+        public ushort End { get; }
+        public ushort Top { get; }
+        public ushort Bottom { get; }
+    }
+
+    public class Vector4
+    {
+        public Vector4(float x, float y, float z, float w)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+            W = w;
+        }
+
+        public float X { get; }
+        public float Y { get; }
+        public float Z { get; }
+        public float W { get; }
+    }
+
+    public static class LayoutParamPolicies
+    {
+        public const int MatchParent = -1;
+        public const int WrapContent = -2;
+    }
+
+    public enum ResizePolicyType
+    {
+        Fixed,
+        UseNaturalSize,
+        FillToParent
+    }
+
+    public enum HorizontalAlignment
+    {
+        Begin,
+        Center,
+        End
+    }
+
+    public enum VerticalAlignment
+    {
+        Top,
+        Center,
+        Bottom
+    }
+
+    public class LayoutItem
+    {
+    }
+
+    public class RelativeLayout : LayoutItem
+    {
+        public enum Alignment
+        {
+            Start,
+            Center,
+            End,
+            Fill
+        }
+
+        public static void SetLeftTarget(View view, View reference)
+        {
+        }
+
+        public static void SetLeftRelativeOffset(View view, float value)
+        {
+        }
+
+        public static void SetVerticalAlignment(View view, Alignment value)
+        {
+        }
+    }
+
+    /// <summary>Unit conversions: one sp is one pixel here.</summary>
+    public static class GraphicsTypeExtensions
+    {
+        public static int SpToPx(this int sp) => sp;
+    }
+}
