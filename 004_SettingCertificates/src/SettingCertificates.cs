@@ -7,6 +7,7 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Components;
 using System.Diagnostics;
+using SettingPrivacy = SettingCertificates;
 
 
 namespace SettingCertificates {
@@ -17,6 +18,7 @@ namespace SettingCertificates {
         }      
         protected override void OnCreate() {
             base.OnCreate();
+            Window.Instance.KeyEvent += OnKeyEvent;
             Log.Debug(LogTag, "OnCreate SettingMain");
         }
 

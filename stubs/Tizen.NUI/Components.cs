@@ -44,6 +44,7 @@ namespace Tizen.NUI.Components
         }
 
         public string Text { get; set; }
+        public bool IsSelectable { get; set; }
 
         public event EventHandler<ClickedEventArgs> Clicked;
 
@@ -54,6 +55,32 @@ namespace Tizen.NUI.Components
         {
             Clicked?.Invoke(this, new ClickedEventArgs());
         }
+    }
+
+    public class RecyclerViewItem : Button
+    {
+    }
+
+    public class DefaultLinearItem : RecyclerViewItem
+    {
+        public HorizontalAlignmentType CellHorizontalAlignment { get; set; }
+        public VerticalAlignmentType CellVerticalAlignment { get; set; }
+    }
+
+    public class ScrollOutOfBoundEventArgs : EventArgs
+    {
+    }
+
+    public class ScrollableBase : Control
+    {
+        public enum Direction
+        {
+            Horizontal,
+            Vertical
+        }
+
+        public Direction ScrollingDirection { get; set; }
+        public bool HideScrollbar { get; set; }
     }
 
     public class ViewStyle : IDisposable

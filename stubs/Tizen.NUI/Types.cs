@@ -125,8 +125,54 @@ namespace Tizen.NUI
         Bottom
     }
 
+    public enum HorizontalAlignmentType
+    {
+        Left,
+        Center,
+        Right
+    }
+
+    public enum VerticalAlignmentType
+    {
+        Top,
+        Center,
+        Bottom
+    }
+
+    public class PropertyValue
+    {
+        public PropertyValue(string value)
+        {
+            Value = value;
+        }
+
+        internal object Value { get; }
+    }
+
+    public class PropertyMap
+    {
+        private readonly System.Collections.Generic.Dictionary<string, PropertyValue> values = new System.Collections.Generic.Dictionary<string, PropertyValue>();
+
+        public PropertyMap Add(string key, PropertyValue value)
+        {
+            values[key] = value;
+            return this;
+        }
+    }
+
     public class LayoutItem
     {
+    }
+
+    public class LinearLayout : LayoutItem
+    {
+        public enum Orientation
+        {
+            Horizontal,
+            Vertical
+        }
+
+        public Orientation LinearOrientation { get; set; }
     }
 
     public class RelativeLayout : LayoutItem

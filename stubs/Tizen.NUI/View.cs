@@ -118,6 +118,9 @@ namespace Tizen.NUI.BaseComponents
         public Color TextColor { get; set; }
         public HorizontalAlignment HorizontalAlignment { get; set; }
         public VerticalAlignment VerticalAlignment { get; set; }
+        public bool MultiLine { get; set; }
+        public float FontSizeScale { get; set; }
+        public PropertyMap FontStyle { get; set; }
 
         internal override string DisplayText => Text;
     }
