@@ -7,7 +7,7 @@ using Tizen.Applications;
 
 namespace Tizen.NUI
 {
-    public class NUIApplication
+    public class NUIApplication : Tizen.Applications.Application
     {
         public NUIApplication()
         {

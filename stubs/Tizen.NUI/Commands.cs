@@ -24,6 +24,19 @@ namespace Tizen.NUI
                 case "click":
                     Click(argument);
                     break;
+                case "select":
+                    if (!Window.Instance.ShownViews().Select(item => item.View).OfType<CollectionView>().Any(view => view.Tap(argument)))
+                    {
+                        Console.WriteLine("nothing to select: " + argument);
+                    }
+                    break;
+                case "type":
+                    var field = Window.Instance.ShownViews().Select(item => item.View).OfType<TextField>().FirstOrDefault();
+                    if (field != null)
+                    {
+                        field.Text = field.MaxLength > 0 && argument.Length > field.MaxLength ? argument.Substring(0, field.MaxLength) : argument;
+                    }
+                    break;
                 case "key":
                     Window.Instance.FeedKey(argument);
                     break;

@@ -160,8 +160,22 @@ namespace Tizen.NUI
         }
     }
 
+    public class Position2D
+    {
+        public Position2D(int x, int y)
+        {
+            X = x;
+            Y = y;
+        }
+
+        public int X { get; }
+        public int Y { get; }
+    }
+
     public class LayoutItem
     {
+        public Extents Padding { get; set; }
+        public Extents Margin { get; set; }
     }
 
     public class LinearLayout : LayoutItem
@@ -173,6 +187,49 @@ namespace Tizen.NUI
         }
 
         public Orientation LinearOrientation { get; set; }
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+        public VerticalAlignment VerticalAlignment { get; set; }
+    }
+
+    public class FlexLayout : LayoutItem
+    {
+        public enum FlexDirection
+        {
+            Column,
+            ColumnReverse,
+            Row,
+            RowReverse
+        }
+
+        public enum AlignmentType
+        {
+            Auto,
+            FlexStart,
+            Center,
+            FlexEnd,
+            Stretch
+        }
+
+        public enum FlexJustification
+        {
+            FlexStart,
+            Center,
+            FlexEnd,
+            SpaceBetween,
+            SpaceAround
+        }
+
+        public FlexDirection Direction { get; set; }
+        public AlignmentType ItemsAlignment { get; set; }
+        public FlexJustification Justification { get; set; }
+
+        public static void SetFlexGrow(View view, float flexGrow)
+        {
+        }
+
+        public static void SetFlexShrink(View view, float flexShrink)
+        {
+        }
     }
 
     public class RelativeLayout : LayoutItem
@@ -196,11 +253,38 @@ namespace Tizen.NUI
         public static void SetVerticalAlignment(View view, Alignment value)
         {
         }
+
+        public static void SetHorizontalAlignment(View view, Alignment value)
+        {
+        }
+
+        public static void SetRightTarget(View view, View reference)
+        {
+        }
+
+        public static void SetRightRelativeOffset(View view, float value)
+        {
+        }
+
+        public static void SetFillHorizontal(View view, bool value)
+        {
+        }
     }
 
     /// <summary>Unit conversions: one sp is one pixel here.</summary>
     public static class GraphicsTypeExtensions
     {
-        public static int SpToPx(this int sp) => sp;
+        public static int SpToPx(int sp) => sp;
+        public static Extents SpToPx(Extents sp) => sp;
+        public static Size2D SpToPx(Size2D sp) => sp;
+        public static Position2D SpToPx(Position2D sp) => sp;
+    }
+
+    /// <summary>The same conversions, called on the value.</summary>
+    public static class GraphicsTypeConversions
+    {
+        public static int SpToPx(this int sp) => GraphicsTypeExtensions.SpToPx(sp);
+        public static Extents SpToPx(this Extents sp) => GraphicsTypeExtensions.SpToPx(sp);
+        public static Size2D SpToPx(this Size2D sp) => GraphicsTypeExtensions.SpToPx(sp);
     }
 }

@@ -32,6 +32,7 @@ namespace Tizen.NUI
         public static Window Instance { get; internal set; } = new Window();
 
         public Size2D Size { get; set; } = new Size2D(1920, 1080);
+        public Size2D WindowSize => Size;
         public Color BackgroundColor { get; set; }
 
         public event EventHandler<KeyEventArgs> KeyEvent;
@@ -96,11 +97,22 @@ namespace Tizen.NUI
             return parent.ShownChildren.SelectMany(child => new[] { (child, depth) }.Concat(ShownViews(child, depth + 1)));
         }
 
+        /// <summary>Whether the view or one of its shown descendants shows label.</summary>
+        internal static bool Shows(View view, string label)
+        {
+            return view.DisplayText == label || ShownViews(view, 0).Any(item => item.Item1.DisplayText == label);
+        }
+
+        /// <summary>Key down then up; the back keys also reach the last view added to the window.</summary>
         internal void FeedKey(string name)
         {
             foreach (var state in new[] { Key.StateType.Down, Key.StateType.Up })
             {
                 KeyEvent?.Invoke(this, new KeyEventArgs { Key = new Key { State = state, KeyPressedName = name } });
+            }
+            if (name == "XF86Back" || name == "Escape")
+            {
+                defaultLayer.Children.LastOrDefault()?.OnBackKeyPressed();
             }
         }
 
