@@ -11,7 +11,7 @@ namespace Tizen.NUI
     {
         internal static void Execute(string line)
         {
-            var parts = line.Trim().Split(' ', 2);
+            var parts = line.TrimEnd('\r').Split(' ', 2);
             var argument = parts.Length > 1 ? parts[1] : "";
             switch (parts[0])
             {
@@ -25,13 +25,13 @@ namespace Tizen.NUI
                     Click(argument);
                     break;
                 case "select":
-                    if (!Window.Instance.ShownViews().Select(item => item.View).OfType<CollectionView>().Any(view => view.Tap(argument)))
+                    if (!Window.Instance.TouchableViews().OfType<CollectionView>().Any(view => view.Tap(argument)))
                     {
                         Console.WriteLine("nothing to select: " + argument);
                     }
                     break;
                 case "type":
-                    var field = Window.Instance.ShownViews().Select(item => item.View).OfType<TextField>().FirstOrDefault();
+                    var field = Window.Instance.TouchableViews().OfType<TextField>().FirstOrDefault();
                     if (field != null)
                     {
                         field.Text = field.MaxLength > 0 && argument.Length > field.MaxLength ? argument.Substring(0, field.MaxLength) : argument;
@@ -73,7 +73,7 @@ namespace Tizen.NUI
 
         private static void Click(string label)
         {
-            var button = Window.Instance.ShownViews().Select(item => item.View).OfType<Button>().FirstOrDefault(view => view.IsEnabled && Labelled(view, label));
+            var button = Window.Instance.TouchableViews().OfType<Button>().FirstOrDefault(view => view.IsEnabled && Labelled(view, label));
             if (button == null)
             {
                 Console.WriteLine("nothing to click: " + label);

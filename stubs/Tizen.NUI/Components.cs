@@ -84,7 +84,8 @@ namespace Tizen.NUI.Components
 
     public class CheckBox : Button
     {
-        public CheckBox()
+        /// <summary>Takes the theme's default check box style.</summary>
+        public CheckBox() : base("Tizen.NUI.Components.CheckBox")
         {
         }
 

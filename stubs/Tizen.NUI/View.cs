@@ -145,6 +145,10 @@ namespace Tizen.NUI.BaseComponents
             }
         }
 
+        protected virtual void OnInitialize()
+        {
+        }
+
         public virtual void Add(View child)
         {
             child.Unparent();

@@ -92,6 +92,15 @@ namespace Tizen.NUI
             return ShownViews(defaultLayer, 0);
         }
 
+        /// <summary>
+        /// The shown views a touch can reach: those of the last view added to the window first,
+        /// since it lies over the others.
+        /// </summary>
+        internal IEnumerable<View> TouchableViews()
+        {
+            return defaultLayer.ShownChildren.Reverse().SelectMany(view => ShownViews(view, 0).Select(item => item.Item1).Prepend(view));
+        }
+
         private static IEnumerable<(View, int)> ShownViews(View parent, int depth)
         {
             return parent.ShownChildren.SelectMany(child => new[] { (child, depth) }.Concat(ShownViews(child, depth + 1)));
