@@ -1,5 +1,5 @@
 using System;
-using System.Diagnostics;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -57,11 +57,7 @@ namespace Tests
             Assert.Throws<ArgumentException>(() => manager.SetAutofillService("org.example.missing"));
             Assert.Equal("org.example.vault", manager.GetAutofillService());
 
-            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "AutofillExample.dll")) { RedirectStandardOutput = true, RedirectStandardError = true };
-            start.Environment["TIZEN_AUTOFILL_DIR"] = folder;
-            using var example = Process.Start(start);
-            var output = example.StandardOutput.ReadToEnd();
-            example.WaitForExit();
+            var output = Host.RunProcess("AutofillExample.dll", new Dictionary<string, string> { ["TIZEN_AUTOFILL_DIR"] = folder });
             Assert.Contains("current: org.example.vault", output);
         }
 

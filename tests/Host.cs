@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -24,6 +26,7 @@ namespace Tests
             var error = Console.Error;
             var printed = new StringWriter();
             var logged = new StringWriter();
+            var context = System.Threading.SynchronizationContext.Current;
             try
             {
                 Console.SetIn(new StringReader(string.Join("\n", commands) + "\n"));
@@ -36,9 +39,36 @@ namespace Tests
                 Console.SetIn(input);
                 Console.SetOut(output);
                 Console.SetError(error);
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
                 Log = logged.ToString();
             }
             return printed.ToString();
+        }
+
+        /// <summary>
+        /// Runs a program of the test's folder in a process of its own, with the given settings and
+        /// standard input, and returns what it printed.
+        /// </summary>
+        internal static string RunProcess(string program, IDictionary<string, string> settings, string input = "", params string[] args)
+        {
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, program));
+            foreach (var arg in args)
+            {
+                start.ArgumentList.Add(arg);
+            }
+            foreach (var (name, value) in settings)
+            {
+                start.Environment[name] = value;
+            }
+            using var process = Process.Start(start);
+            var log = process.StandardError.ReadToEndAsync();
+            process.StandardInput.Write(input);
+            process.StandardInput.Close();
+            var output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            Log = log.Result;
+            return output;
         }
 
         [DllImport("libc", EntryPoint = "setenv")]

@@ -120,7 +120,7 @@ namespace Tizen.Multimedia
                 var next = reader.BaseStream.Position + size + (size & 1);
                 if (chunk == "fmt " && size >= 12)
                 {
-                    reader.ReadInt32();
+                    reader.ReadInt64();
                     byteRate = reader.ReadInt32();
                 }
                 else if (chunk == "data" && byteRate > 0)
