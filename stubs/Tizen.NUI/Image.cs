@@ -55,16 +55,16 @@ namespace Tizen.NUI
         public class Swatch
         {
             private readonly Color color;
-            private readonly int population;
 
             internal Swatch(Color color, int population)
             {
                 this.color = color;
-                this.population = population;
+                Population = population;
             }
 
+            internal int Population { get; }
+
             public Color GetRgb() => color;
-            public int GetPopulation() => population;
         }
 
         public static Palette Generate(PixelBuffer pixelBuffer)
@@ -80,7 +80,7 @@ namespace Tizen.NUI
                     (float)group.Average(i => pixels[i * 4]) / 255f,
                     (float)group.Average(i => pixels[i * 4 + 1]) / 255f,
                     (float)group.Average(i => pixels[i * 4 + 2]) / 255f, 1f), group.Count()))
-                .OrderByDescending(swatch => swatch.GetPopulation()).ToArray();
+                .OrderByDescending(swatch => swatch.Population).ToArray();
             return new Palette(swatches);
         }
 
