@@ -72,7 +72,8 @@ namespace Tests
                 "\"    Owner:\"", "\"    Common name:\"", "\"    Alice\"", "\"    Organisation:\"", "\"    Alice Org\"",
                 "\"    Issuer\"", "\"    Common name:\"", "\"    Test Root\"", "\"    Organisation:\"", "\"    Test Org\"",
                 "\"    Certificate information:\"", "\"    Version:\"", "\"    3\"",
-                "\"    Valid from:\"", "\"    Tuesday, 03 February 2026 04:05:06\"", "\"    Valid to:\"", "\"    Wednesday, 03 February 2027 04:05:06\"",
+                "\"    Valid from:\"", "\"    " + new DateTime(2026, 2, 3, 4, 5, 6, DateTimeKind.Utc).ToString("U") + "\"",
+                "\"    Valid to:\"", "\"    " + new DateTime(2027, 2, 3, 4, 5, 6, DateTimeKind.Utc).ToString("U") + "\"",
                 "\"    Serial number:\"", "\"    1234\"", "\"    Signature algorithm:\"", "\"    sha256WithRSAEncryption\"",
                 "\"    Key usage:\"", "\"    Digital Signature\"", "\"    Certification Authority:\"", "\"    False\"", "\"    Public key:\"",
             }).Replace("\"\n\"", "\"\n      TextLabel \""), output);

@@ -5,7 +5,7 @@ using System.Text.Json;
 
 namespace Tizen.Applications
 {
-    public class Bundle : IDisposable
+    public class Bundle
     {
         private readonly Dictionary<string, string> items;
 
@@ -33,10 +33,6 @@ namespace Tizen.Applications
         public static Bundle Decode(string bundleRaw)
         {
             return new Bundle(JsonSerializer.Deserialize<Dictionary<string, string>>(Convert.FromBase64String(bundleRaw)));
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -19,7 +19,6 @@ namespace Tizen.Content.MediaContent
 
     public enum OperationType
     {
-        Insert,
         Delete,
         Update
     }
@@ -178,11 +177,9 @@ namespace Tizen.Content.MediaContent
     {
         internal PlaylistMember(SqliteDataReader row)
         {
-            MemberId = row.GetInt32(row.GetOrdinal("PLAYLIST_MEMBER_ID"));
             MediaInfo = MediaInfo.From(row);
         }
 
-        public int MemberId { get; }
         public MediaInfo MediaInfo { get; }
     }
 
@@ -417,7 +414,7 @@ CREATE TRIGGER IF NOT EXISTS playlist_members AFTER DELETE ON playlist BEGIN DEL
     /// <summary>Playlists and their members, kept in the order they were added.</summary>
     public class PlaylistCommand : MediaCommand
     {
-        private const string Members = "SELECT playlist_map.PLAYLIST_MEMBER_ID, media.* FROM playlist_map JOIN media ON media.MEDIA_ID = playlist_map.MEDIA_ID WHERE PLAYLIST_ID = $0";
+        private const string Members = "SELECT media.* FROM playlist_map JOIN media ON media.MEDIA_ID = playlist_map.MEDIA_ID WHERE PLAYLIST_ID = $0";
 
         public PlaylistCommand(MediaDatabase database) : base(database)
         {

@@ -68,8 +68,7 @@ namespace Tizen.NUI
     {
         public enum TerminationType
         {
-            Permanent,
-            Temporary
+            Permanent
         }
 
         internal void Create(string contentInfo, Window window)

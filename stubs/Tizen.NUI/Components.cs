@@ -152,7 +152,6 @@ namespace Tizen.NUI.Components
     {
         public enum Direction
         {
-            Horizontal,
             Vertical
         }
 
@@ -165,7 +164,6 @@ namespace Tizen.NUI.Components
 
     public enum ItemSelectionMode
     {
-        None,
         Single,
         Multiple
     }
@@ -416,11 +414,6 @@ namespace Tizen.NUI.Components
         /// <summary>The name the console shows for a view made from this style.</summary>
         internal string Name { get; set; }
 
-        internal virtual ViewStyle Clone()
-        {
-            return (ViewStyle)MemberwiseClone();
-        }
-
         public void Dispose()
         {
         }
@@ -438,13 +431,6 @@ namespace Tizen.NUI.Components
     public class AppBarStyle : ControlStyle
     {
         public ButtonStyle BackButton { get; set; }
-
-        internal override ViewStyle Clone()
-        {
-            var clone = (AppBarStyle)base.Clone();
-            clone.BackButton = (ButtonStyle)BackButton?.Clone();
-            return clone;
-        }
     }
 
     public class Theme
@@ -457,11 +443,9 @@ namespace Tizen.NUI.Components
             styles[styleName] = style;
         }
 
-        internal IReadOnlyDictionary<string, ViewStyle> Styles => styles;
-
         internal ViewStyle GetStyle(string styleName)
         {
-            return styles.TryGetValue(styleName, out var style) ? style.Clone() : null;
+            return styles.TryGetValue(styleName, out var style) ? style : null;
         }
     }
 
@@ -474,15 +458,9 @@ namespace Tizen.NUI.Components
             return theme.GetStyle(styleName);
         }
 
-        /// <summary>The app's theme, over the default one.</summary>
         public static void ApplyTheme(Theme appTheme)
         {
-            var merged = CreateDefaultTheme();
-            foreach (var (name, style) in appTheme.Styles)
-            {
-                merged.AddStyle(name, style);
-            }
-            theme = merged;
+            theme = appTheme;
         }
 
         private static Theme CreateDefaultTheme()
@@ -523,7 +501,6 @@ namespace Tizen.NUI.Components
 
     public class Page : Control
     {
-        public Navigator Navigator => ParentView as Navigator;
     }
 
     public class ContentPage : Page
@@ -552,8 +529,6 @@ namespace Tizen.NUI.Components
     public class Navigator : Control
     {
         private readonly List<Page> pages = new List<Page>();
-
-        public int PageCount => pages.Count;
 
         public void Push(Page page)
         {

@@ -8,7 +8,7 @@ using StbImageSharp;
 namespace Tizen.NUI
 {
     /// <summary>Decoded pixels, four bytes (red, green, blue, alpha) a pixel.</summary>
-    public class PixelBuffer : IDisposable
+    public class PixelBuffer
     {
         internal PixelBuffer(byte[] pixels)
         {
@@ -16,10 +16,6 @@ namespace Tizen.NUI
         }
 
         internal byte[] Pixels { get; }
-
-        public void Dispose()
-        {
-        }
     }
 
     public static class ImageLoader

@@ -12,7 +12,6 @@ namespace Tizen.NUI
             R = r;
             G = g;
             B = b;
-            A = a;
         }
 
         /// <summary>A colour from "#RRGGBB" or "#RRGGBBAA".</summary>
@@ -22,13 +21,11 @@ namespace Tizen.NUI
             R = Part(1);
             G = Part(3);
             B = Part(5);
-            A = Part(7);
         }
 
         public float R { get; }
         public float G { get; }
         public float B { get; }
-        public float A { get; }
 
         public static readonly Color Transparent = new Color(0, 0, 0, 0);
         public static readonly Color White = new Color(1, 1, 1, 1);
@@ -51,14 +48,7 @@ namespace Tizen.NUI
     {
         public Position(float x, float y, float z)
         {
-            X = x;
-            Y = y;
-            Z = z;
         }
-
-        public float X { get; }
-        public float Y { get; }
-        public float Z { get; }
     }
 
     public static class PivotPoint
@@ -70,32 +60,14 @@ namespace Tizen.NUI
     {
         public Extents(ushort start, ushort end, ushort top, ushort bottom)
         {
-            Start = start;
-            End = end;
-            Top = top;
-            Bottom = bottom;
         }
-
-        public ushort Start { get; }
-        public ushort End { get; }
-        public ushort Top { get; }
-        public ushort Bottom { get; }
     }
 
     public class Vector4
     {
         public Vector4(float x, float y, float z, float w)
         {
-            X = x;
-            Y = y;
-            Z = z;
-            W = w;
         }
-
-        public float X { get; }
-        public float Y { get; }
-        public float Z { get; }
-        public float W { get; }
     }
 
     public static class LayoutParamPolicies
@@ -106,56 +78,42 @@ namespace Tizen.NUI
 
     public enum ResizePolicyType
     {
-        Fixed,
-        UseNaturalSize,
         FillToParent
     }
 
     public enum HorizontalAlignment
     {
         Begin,
-        Center,
-        End
+        Center
     }
 
     public enum VerticalAlignment
     {
         Top,
-        Center,
-        Bottom
+        Center
     }
 
     public enum HorizontalAlignmentType
     {
-        Left,
-        Center,
-        Right
+        Center
     }
 
     public enum VerticalAlignmentType
     {
-        Top,
-        Center,
-        Bottom
+        Center
     }
 
     public class PropertyValue
     {
         public PropertyValue(string value)
         {
-            Value = value;
         }
-
-        internal object Value { get; }
     }
 
     public class PropertyMap
     {
-        private readonly System.Collections.Generic.Dictionary<string, PropertyValue> values = new System.Collections.Generic.Dictionary<string, PropertyValue>();
-
         public PropertyMap Add(string key, PropertyValue value)
         {
-            values[key] = value;
             return this;
         }
     }
@@ -164,12 +122,7 @@ namespace Tizen.NUI
     {
         public Position2D(int x, int y)
         {
-            X = x;
-            Y = y;
         }
-
-        public int X { get; }
-        public int Y { get; }
     }
 
     public class LayoutItem
@@ -196,27 +149,18 @@ namespace Tizen.NUI
         public enum FlexDirection
         {
             Column,
-            ColumnReverse,
-            Row,
-            RowReverse
+            Row
         }
 
         public enum AlignmentType
         {
-            Auto,
             FlexStart,
-            Center,
-            FlexEnd,
-            Stretch
+            Center
         }
 
         public enum FlexJustification
         {
-            FlexStart,
-            Center,
-            FlexEnd,
-            SpaceBetween,
-            SpaceAround
+            FlexStart
         }
 
         public FlexDirection Direction { get; set; }
@@ -238,8 +182,7 @@ namespace Tizen.NUI
         {
             Start,
             Center,
-            End,
-            Fill
+            End
         }
 
         public static void SetLeftTarget(View view, View reference)

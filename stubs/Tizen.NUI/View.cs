@@ -10,8 +10,7 @@ namespace Tizen.NUI
 {
     public enum DisposeTypes
     {
-        Explicit,
-        Implicit
+        Explicit
     }
 
     public delegate R EventHandlerWithReturnType<T, U, R>(T source, U e);

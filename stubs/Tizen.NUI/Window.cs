@@ -15,7 +15,6 @@ namespace Tizen.NUI
     {
         public enum StateType
         {
-            Unknown,
             Down,
             Up
         }
@@ -45,7 +44,6 @@ namespace Tizen.NUI
 
         public class ResizedEventArgs : EventArgs
         {
-            public Size2D WindowSize { get; internal set; }
         }
 
         public void Add(View view)
@@ -128,7 +126,7 @@ namespace Tizen.NUI
         internal void Resize(int width, int height)
         {
             Size = new Size2D(width, height);
-            Resized?.Invoke(this, new ResizedEventArgs { WindowSize = Size });
+            Resized?.Invoke(this, new ResizedEventArgs());
         }
     }
 }

@@ -8,7 +8,6 @@ namespace Tizen
     {
         public static void Debug(string tag, string message) => Write("D", tag, message);
         public static void Info(string tag, string message) => Write("I", tag, message);
-        public static void Warn(string tag, string message) => Write("W", tag, message);
         public static void Error(string tag, string message) => Write("E", tag, message);
 
         private static void Write(string level, string tag, string message)

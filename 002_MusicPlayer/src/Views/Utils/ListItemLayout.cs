@@ -17,11 +17,7 @@ namespace MusicPlayer.Views.Utils
         {
             WidthSpecification = LayoutParamPolicies.MatchParent;
             HeightSpecification = 108.SpToPx();
-            Layout = new LinearLayout
-            {
-                LinearOrientation = LinearLayout.Orientation.Horizontal,
-                VerticalAlignment = VerticalAlignment.Center,
-            };
+            Layout = new RelativeLayout();
             BackgroundColor = Color.Transparent;
 
             Icon = new ImageView
@@ -30,6 +26,7 @@ namespace MusicPlayer.Views.Utils
                 HeightSpecification = IconSize.SpToPx(),
             };
             Add(Icon);
+            RelativeLayout.SetVerticalAlignment(Icon, RelativeLayout.Alignment.Center);
 
             var textView = new View
             {
@@ -38,6 +35,9 @@ namespace MusicPlayer.Views.Utils
                 Layout = new LinearLayout { LinearOrientation = LinearLayout.Orientation.Vertical },
             };
             Add(textView);
+            RelativeLayout.SetLeftTarget(textView, Icon);
+            RelativeLayout.SetLeftRelativeOffset(textView, 1.0f);
+            RelativeLayout.SetVerticalAlignment(textView, RelativeLayout.Alignment.Center);
 
             TitleLabel = new TextLabel
             {
@@ -59,12 +59,14 @@ namespace MusicPlayer.Views.Utils
 
             if (showSeperator)
             {
-                Add(new View
+                var seperator = new View
                 {
                     WidthSpecification = LayoutParamPolicies.MatchParent,
                     HeightSpecification = 2.SpToPx(),
                     BackgroundColor = UIColors.ItemSeperator
-                });
+                };
+                Add(seperator);
+                RelativeLayout.SetVerticalAlignment(seperator, RelativeLayout.Alignment.End);
             }
         }
 
