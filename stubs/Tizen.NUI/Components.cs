@@ -26,6 +26,12 @@ namespace Tizen.NUI.Components
                 Add(value);
             }
         }
+
+        /// <summary>The shown children, the first slot's view first and the second's next.</summary>
+        internal IEnumerable<View> SlotsFirst(View first, View second)
+        {
+            return base.ShownChildren.OrderBy(child => child == first ? 0 : child == second ? 1 : 2);
+        }
     }
 
     public class ClickedEventArgs : EventArgs
@@ -382,7 +388,7 @@ namespace Tizen.NUI.Components
             set => Replace(ref actionContent, value);
         }
 
-        internal override IEnumerable<View> ShownChildren => base.ShownChildren.OrderBy(child => child == titleContent ? 0 : child == content ? 1 : 2);
+        internal override IEnumerable<View> ShownChildren => SlotsFirst(titleContent, content);
     }
 
     /// <summary>Toasts are printed as "toast: text".</summary>
@@ -495,8 +501,7 @@ namespace Tizen.NUI.Components
             set => TitleContent = new TextLabel(value);
         }
 
-        internal override IEnumerable<View> ShownChildren =>
-            base.ShownChildren.OrderBy(child => child == navigationContent ? 0 : child == titleContent ? 1 : 2);
+        internal override IEnumerable<View> ShownChildren => SlotsFirst(navigationContent, titleContent);
     }
 
     public class Page : Control
@@ -519,7 +524,7 @@ namespace Tizen.NUI.Components
             set => Replace(ref content, value);
         }
 
-        internal override IEnumerable<View> ShownChildren => base.ShownChildren.OrderBy(child => child == appBar ? 0 : child == content ? 1 : 2);
+        internal override IEnumerable<View> ShownChildren => SlotsFirst(appBar, content);
     }
 
     /// <summary>

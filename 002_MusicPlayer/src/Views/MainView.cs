@@ -140,11 +140,12 @@ namespace MusicPlayer.Views
 
             bool tracksShown = shownItems is ListViewModel<Track>;
             bool playlistShown = shownDetails is PlaylistModel;
+            bool playlistsListed = shownItems is ListViewModel<PlaylistModel>;
             SetShown(backButton, shownDetails != null);
             SetShown(playAllButton, tracksShown && shownItems.Count > 0);
             SetShown(shuffleButton, tracksShown && shownItems.Count > 0);
-            SetShown(shareButton, !(shownItems is ListViewModel<PlaylistModel>));
-            SetShown(addToPlaylistButton, !(shownItems is ListViewModel<PlaylistModel>));
+            SetShown(shareButton, !playlistsListed);
+            SetShown(addToPlaylistButton, !playlistsListed);
             SetShown(addTracksButton, playlistShown);
             SetShown(removeTracksButton, playlistShown);
         }
