@@ -91,11 +91,12 @@ namespace Tests
         [Fact]
         public void SearchShowsGroupsPlaysTracksAndShowsAlbums()
         {
-            var output = MakeLibrary().Run("click Search", "type a", "tree", "type zzz", "tree", "click crossButton", "tree",
+            var output = MakeLibrary().Run("click Search", "click Albums", "type a", "tree", "type zzz", "tree", "click crossButton", "tree",
                 "type Second", "select Second", "wait 200", "tree", "click Search", "type Alph", "select Alpha", "wait 200", "tree",
                 "key XF86Back", "click Search", "key XF86Back", "tree");
             var trees = MusicLibrary.Trees(output);
 
+            Assert.Contains("> click Albums\nnothing to click: Albums\n", output);
             Assert.EndsWith("|a|Search|Artists (1)|Ann|2|Tracks (3)|Alpha|Ann|Beta|Ann|Gamma|Bob", trees[0]);
             Assert.EndsWith("|zzz|Search|No results found", trees[1]);
             Assert.EndsWith("|Search|No results found", trees[2]);
@@ -111,12 +112,13 @@ namespace Tests
         public void ShareHandsTheChosenFilesToTheSharePanel()
         {
             var library = MakeLibrary();
-            var output = library.Run("click Share", "tree", "select Alpha", "tree", "click Done", "click Albums", "click Share", "select First", "tree", "click Done",
+            var output = library.Run("click Share", "tree", "click Albums", "select Alpha", "tree", "click Done", "click Albums", "click Share", "select First", "tree", "click Done",
                 "click Tracks", "click Share", "click Tizen.NUI.Components.CheckBox", "tree", "click Cancel", "tree");
             var trees = MusicLibrary.Trees(output);
             string Path(string title) => System.IO.Path.Combine(library.Folder, title + ".wav");
 
             Assert.Contains("|0|Done|Cancel|Select All|", trees[0]);
+            Assert.Contains("> click Albums\nnothing to click: Albums\n", output);
             Assert.Contains("Button \"Done\" TextButton [disabled]", output);
             Assert.Contains("|1|Done|Cancel|", trees[1]);
             Assert.Contains($"operation=operation/share, uri={Path("Alpha")}, extra data: \n", output);

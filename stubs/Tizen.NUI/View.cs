@@ -185,6 +185,12 @@ namespace Tizen.NUI.BaseComponents
             }
         }
 
+        /// <summary>A touch on the view's own area: whether a TouchEvent handler consumed it.</summary>
+        internal bool Touch()
+        {
+            return TouchEvent?.Invoke(this, new TouchEventArgs()) == true;
+        }
+
         internal void OnBackKeyPressed()
         {
             BackKeyPressed?.Invoke(this, EventArgs.Empty);

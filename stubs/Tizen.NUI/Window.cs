@@ -92,11 +92,22 @@ namespace Tizen.NUI
 
         /// <summary>
         /// The shown views a touch can reach: those of the last view added to the window first,
-        /// since it lies over the others.
+        /// since it lies over the others; a touch that misses them lands on that view's own area,
+        /// and reaches the views below only when its TouchEvent does not consume it.
         /// </summary>
         internal IEnumerable<View> TouchableViews()
         {
-            return defaultLayer.ShownChildren.Reverse().SelectMany(view => ShownViews(view, 0).Select(item => item.Item1).Prepend(view));
+            foreach (var top in defaultLayer.ShownChildren.Reverse())
+            {
+                foreach (var view in ShownViews(top, 0).Select(item => item.Item1).Prepend(top))
+                {
+                    yield return view;
+                }
+                if (top.Touch())
+                {
+                    yield break;
+                }
+            }
         }
 
         private static IEnumerable<(View, int)> ShownViews(View parent, int depth)

@@ -61,8 +61,8 @@ internal class SearchView : View
 
         TouchEvent += (source, e) =>
         {
-            // Returning false leaves the touch unconsumed, so it still reaches other handlers.
-            return false;
+            // Returning true consumes the touch, so it does not reach the views under this overlay.
+            return true;
         };
 
         Window.Instance.Add(this);

@@ -71,9 +71,9 @@ namespace MusicPlayer.Views
             AddSelAllViewElements();
             collectionView = AddCollectionView();
             itemCount = 0;
-            // Returning false from the handler is meant to stop touches reaching views under this
-            // full-screen overlay.
-            TouchEvent += (s, e) => false;// touchEvent to prevent touch propagating to lower views... 
+            // Returning true from the handler stops touches reaching views under this full-screen
+            // overlay.
+            TouchEvent += (s, e) => true;// touchEvent to prevent touch propagating to lower views... 
             // Must run after the children are built, so the view appears fully laid out.
             Window.Instance.Add(this);
             this.BackKeyPressed += OnBackKeyPressed;
