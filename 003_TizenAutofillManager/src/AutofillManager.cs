@@ -19,10 +19,10 @@ namespace Tizen.AutofillManager
         private bool _disposed = false;
 
         /// <summary>
-        /// Kept in a field so the delegate passed to native code stays reachable for as long as the
-        /// connection can call it.
+        /// Static like the handle, so the delegate passed to native code stays reachable for as long
+        /// as the shared connection can call it, whichever instance made it.
         /// </summary>
-        private Interop.AutofillManagerCSharp.ConnectionStatusChangedCallback _connectionCb = null;
+        private static Interop.AutofillManagerCSharp.ConnectionStatusChangedCallback _connectionCb = null;
 
         /// <summary>
         /// Connection statue changed event.
@@ -39,6 +39,8 @@ namespace Tizen.AutofillManager
             Log.Info(Interop.AutofillManagerCSharp.LogTag, "Initialize AutofillManager. already initialized : " + _isInitialized.ToString());
             // Calling Initialize again releases the previous handle before a new one is created.
             _AMHandle?.Dispose();
+            _AMHandle = null;
+            _isInitialized = false;
 
             _connectionCb = (AMHandle, result, status, userData) =>
             {
@@ -61,6 +63,7 @@ namespace Tizen.AutofillManager
             if (ret != AutofillManagerErrorCode.None)
             {
                 Log.Error(Interop.AutofillManagerCSharp.LogTag, "Failed to connect " + ret.ToString());
+                AMHandle.Dispose();
                 throw AutofillManagerError.CreateException(ret);
             }
 
