@@ -73,6 +73,8 @@ namespace MainAccount
             // POP, which the host takes as a request to dismiss it.
             viewManager.ApplicationClosed += (object sender, System.EventArgs e) =>
             {
+                // The page is disposed by now, so a resize before teardown must not update it.
+                window.Resized -= OnWindowResized;
                 Bundle bundle = new Bundle();
                 bundle.AddItem("WIDGET_ACTION", "POP");
                 var contentInfo = bundle.Encode();
