@@ -512,12 +512,14 @@ namespace SettingCertificates {
             IntPtr user_certs_ptr;
             int NOUser;
 
-            // A failure here is only logged; the method goes on with whatever count and pointer
-            // the call left, and still returns true.
+            // On a failure the call's count and pointer are not used: _userCert stays unset, the
+            // instance is freed and the method returns false.
             ret = Interop.CertSvc.GetPKCS12UserCertificateListFromStore(cert_instance, Interop.CertSvc.CertStoreType.ALL_STORE, out user_certs_ptr, out NOUser);
             if (ret != Interop.CertSvc.CERTSVC_SUCCESS)
             {
                 log("unable to get user certificate list, result: " + ret.ToString());
+                Interop.CertSvc.InstanceFree(cert_instance);
+                return false;
             }
             log("User length: " + NOUser.ToString());
 
