@@ -7,7 +7,6 @@ using Tizen.NUI;
 using Tizen.NUI.BaseComponents;
 using Tizen.NUI.Components;
 using System.Diagnostics;
-using SettingPrivacy = SettingCertificates;
 
 
 namespace SettingCertificates {
@@ -97,7 +96,7 @@ namespace SettingCertificates {
             DefaultLinearItem trusted_root_categoryLinearItem = new DefaultLinearItem() {
                 WidthSpecification = LayoutParamPolicies.MatchParent,
                 HeightSpecification = LayoutParamPolicies.MatchParent,
-                Text = SettingPrivacy.res.locale.Resources.IDS_ST_BODY_TRUSTED_ROOT_CA_CERTIFICATES_ABB
+                Text = SettingCertificates.res.locale.Resources.IDS_ST_BODY_TRUSTED_ROOT_CA_CERTIFICATES_ABB
             };
             trusted_root_categoryLinearItem.IsSelectable = false;
             trusted_root_categoryLinearItem.Margin = new Extents(20, 20, 1, 1);
@@ -106,25 +105,25 @@ namespace SettingCertificates {
             // The list is read when the row is clicked, not when the page is built, so the page
             // shows whatever CreateCertList left in the field.
             trusted_root_categoryLinearItem.Clicked += (o, e) => {
-                _navigator.Push(CreateSecondPage(SettingPrivacy.res.locale.Resources.IDS_ST_BODY_TRUSTED_ROOT_CA_CERTIFICATES_ABB, _rootCA));
+                _navigator.Push(CreateSecondPage(SettingCertificates.res.locale.Resources.IDS_ST_BODY_TRUSTED_ROOT_CA_CERTIFICATES_ABB, _rootCA));
             };
             scrollableBase.Add(trusted_root_categoryLinearItem);
 
             DefaultLinearItem user_categoryLinearItem = new DefaultLinearItem() {
                 WidthSpecification = LayoutParamPolicies.MatchParent,
                 HeightSpecification = LayoutParamPolicies.MatchParent,
-                Text = SettingPrivacy.res.locale.Resources.IDS_ST_BODY_USER_CERTIFICATES
+                Text = SettingCertificates.res.locale.Resources.IDS_ST_BODY_USER_CERTIFICATES
             };
             user_categoryLinearItem.IsSelectable = false;
             user_categoryLinearItem.Margin = new Extents(20, 20, 1, 1);
             user_categoryLinearItem.BackgroundColor = Color.White;
             user_categoryLinearItem.CornerRadius = new Vector4(10.0f, 10.0f, 10.0f, 10.0f);
             user_categoryLinearItem.Clicked += (o, e) => {
-                _navigator.Push(CreateSecondPage(SettingPrivacy.res.locale.Resources.IDS_ST_BODY_USER_CERTIFICATES, _userCert));
+                _navigator.Push(CreateSecondPage(SettingCertificates.res.locale.Resources.IDS_ST_BODY_USER_CERTIFICATES, _userCert));
             };
             scrollableBase.Add(user_categoryLinearItem);
 
-            ContentPage contentPage = CreateContentPage(SettingPrivacy.res.locale.Resources.IDS_ST_HEADER_MANAGE_CERTIFICATES_ABB, scrollableBase);
+            ContentPage contentPage = CreateContentPage(SettingCertificates.res.locale.Resources.IDS_ST_HEADER_MANAGE_CERTIFICATES_ABB, scrollableBase);
             // Turning off automatic navigation content stops the app bar adding its own back
             // button, which would pop the navigator instead of closing the widget.
             contentPage.AppBar.AutoNavigationContent = false;
@@ -165,7 +164,7 @@ namespace SettingCertificates {
                 DefaultLinearItem no_certificateLinearItem = new DefaultLinearItem() {
 
                     WidthSpecification = LayoutParamPolicies.MatchParent,
-                    Text = SettingPrivacy.res.locale.Resources.IDS_ST_TPOP_NO_CERTIFICATE_FOUND_DETAIL,
+                    Text = SettingCertificates.res.locale.Resources.IDS_ST_TPOP_NO_CERTIFICATE_FOUND_DETAIL,
                 };
                 no_certificateLinearItem.IsSelectable = false;
                 no_certificateLinearItem.Margin = new Extents(20, 20, 1, 1);
@@ -236,7 +235,7 @@ namespace SettingCertificates {
 
             TextLabel ownerTextLabel = new TextLabel
             {
-                Text = "    " + SettingPrivacy.res.locale.Resources.IDS_SCP_BODY_OWNER_ABB,
+                Text = "    " + SettingCertificates.res.locale.Resources.IDS_SCP_BODY_OWNER_ABB,
                 Margin = new Extents(20, 20, 6, 6),
                 WidthSpecification = LayoutParamPolicies.MatchParent,
                 FontSizeScale=1.1f,
@@ -273,7 +272,7 @@ namespace SettingCertificates {
 
             TextLabel issuerTextLabel = new TextLabel
             {
-                Text = "    " + SettingPrivacy.res.locale.Resources.IDS_ST_BODY_ISSUER,
+                Text = "    " + SettingCertificates.res.locale.Resources.IDS_ST_BODY_ISSUER,
                 Margin = new Extents(20, 20, 6, 6),
                 WidthSpecification = LayoutParamPolicies.MatchParent,
                 FontSizeScale = 1.1f,
@@ -307,7 +306,7 @@ namespace SettingCertificates {
 
             TextLabel certificateInfoTextLabel = new TextLabel
             {
-                Text = "    " + SettingPrivacy.res.locale.Resources.IDS_ST_BODY_CERTIFICATE_INFORMATION,
+                Text = "    " + SettingCertificates.res.locale.Resources.IDS_ST_BODY_CERTIFICATE_INFORMATION,
                 Margin = new Extents(20, 20, 6, 6),
                 WidthSpecification = LayoutParamPolicies.MatchParent,
                 FontSizeScale = 1.1f,
@@ -340,7 +339,7 @@ namespace SettingCertificates {
             }
             TextLabel beforeTitleLabel = new TextLabel
             {
-                Text = "    " + SettingPrivacy.res.locale.Resources.IDS_ST_BODY_VALID_FROM_C,
+                Text = "    " + SettingCertificates.res.locale.Resources.IDS_ST_BODY_VALID_FROM_C,
                 FontSizeScale = 1.2f,
                 BackgroundColor = Color.White,
                 Margin = new Extents(20, 20, 1, 0),
@@ -361,7 +360,7 @@ namespace SettingCertificates {
 
             TextLabel afterTitleLabel = new TextLabel
             {
-                Text = "    " + SettingPrivacy.res.locale.Resources.IDS_ST_BODY_VALID_TO_C,
+                Text = "    " + SettingCertificates.res.locale.Resources.IDS_ST_BODY_VALID_TO_C,
                 FontSizeScale = 1.2f,
                 BackgroundColor = Color.White,
                 Margin = new Extents(20, 20, 1, 0),
@@ -405,17 +404,17 @@ namespace SettingCertificates {
                 scrollableBase.Add(dataLabel);
             }
 
-            string tempString = SettingPrivacy.res.locale.Resources.IDS_ST_BODY_FALSE;  
+            string tempString = SettingCertificates.res.locale.Resources.IDS_ST_BODY_FALSE;  
             // Only the value 1 counts as a certificate authority; any other value shows the False
             // text.
             if(cert.rootCa == 1)
             {
-                tempString = SettingPrivacy.res.locale.Resources.IDS_ST_BODY_TRUE;
+                tempString = SettingCertificates.res.locale.Resources.IDS_ST_BODY_TRUE;
             }
 
             TextLabel rootCaTitleLabel = new TextLabel
             {
-                Text = "    " + SettingPrivacy.res.locale.Resources.IDS_ST_BODY_CERTIFICATION_AUTHORITY_C,
+                Text = "    " + SettingCertificates.res.locale.Resources.IDS_ST_BODY_CERTIFICATION_AUTHORITY_C,
                 FontSizeScale = 1.2f,
                 BackgroundColor = Color.White,
                 Margin = new Extents(20, 20, 1, 0),
@@ -459,7 +458,7 @@ namespace SettingCertificates {
             scrollableBase.Add(keyDataLabel);
 
 
-            return CreateContentPage(SettingPrivacy.res.locale.Resources.IDS_ST_BODY_CERTIFICATE_DETAILS, scrollableBase);
+            return CreateContentPage(SettingCertificates.res.locale.Resources.IDS_ST_BODY_CERTIFICATE_DETAILS, scrollableBase);
         }
 
 
