@@ -179,22 +179,22 @@ namespace SettingCertificates {
             
             foreach (Interop.CertSvc.certificateMetadata cert in certificates)
             {
-                DefaultLinearItem dummyLinearItem = new DefaultLinearItem()
+                DefaultLinearItem certificateLinearItem = new DefaultLinearItem()
                 {
                     WidthSpecification = LayoutParamPolicies.MatchParent,
                     HeightSpecification = LayoutParamPolicies.MatchParent,
                     Text = cert.title
                 };
-                dummyLinearItem.IsSelectable = false;
-                dummyLinearItem.Margin = new Extents(20, 20, 1, 1);
-                dummyLinearItem.BackgroundColor = Color.White;
-                dummyLinearItem.CornerRadius = new Vector4(10.0f, 10.0f, 10.0f, 10.0f);
+                certificateLinearItem.IsSelectable = false;
+                certificateLinearItem.Margin = new Extents(20, 20, 1, 1);
+                certificateLinearItem.BackgroundColor = Color.White;
+                certificateLinearItem.CornerRadius = new Vector4(10.0f, 10.0f, 10.0f, 10.0f);
                 // The lambda captures the foreach variable, and C# gives each iteration its own
                 // copy, so each row opens its own certificate.
-                dummyLinearItem.Clicked += (o, e) => {
+                certificateLinearItem.Clicked += (o, e) => {
                     _navigator.Push(CreateCertDetails(cert));
                 };
-                scrollableBase.Add(dummyLinearItem);
+                scrollableBase.Add(certificateLinearItem);
             }
 
             return CreateContentPage(title, scrollableBase);
@@ -404,12 +404,12 @@ namespace SettingCertificates {
                 scrollableBase.Add(dataLabel);
             }
 
-            string tempString = SettingCertificates.res.locale.Resources.IDS_ST_BODY_FALSE;  
+            string rootCaText = SettingCertificates.res.locale.Resources.IDS_ST_BODY_FALSE;  
             // Only the value 1 counts as a certificate authority; any other value shows the False
             // text.
             if(cert.rootCa == 1)
             {
-                tempString = SettingCertificates.res.locale.Resources.IDS_ST_BODY_TRUE;
+                rootCaText = SettingCertificates.res.locale.Resources.IDS_ST_BODY_TRUE;
             }
 
             TextLabel rootCaTitleLabel = new TextLabel
@@ -423,7 +423,7 @@ namespace SettingCertificates {
 
             TextLabel rootCaDataLabel = new TextLabel
             {
-                Text = "    " + tempString,
+                Text = "    " + rootCaText,
                 BackgroundColor = Color.White,
                 Margin = new Extents(20, 20, 1, 0),
                 WidthSpecification = LayoutParamPolicies.MatchParent,
