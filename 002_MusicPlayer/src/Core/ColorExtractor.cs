@@ -12,8 +12,7 @@ namespace MusicPlayer.Core
         public static async Task<Palette> GetPaletteAsync(string imagePath)
         {
             Tizen.Log.Debug("MUSIC_PLAYER", "Main Thread Id: " + System.Threading.Thread.CurrentThread.ManagedThreadId);
-            var result = await Task.Run(() => GeneratePalette(imagePath));
-            return result;
+            return await Task.Run(() => GeneratePalette(imagePath));
         }
 
         private static Palette GeneratePalette(string imagePath)

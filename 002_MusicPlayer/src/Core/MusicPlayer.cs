@@ -79,10 +79,9 @@ namespace MusicPlayer.Core
             }catch(InvalidOperationException ioe){
                 Log.Error("MusicPlayer", "InvalidOperationException: " + ioe.Message);
             }catch(Exception ex){
-                Exception e = ex;
-                Log.Error("MUSIC_PLAYER", "Exception : "+e.Message);
+                Log.Error("MUSIC_PLAYER", "Exception : "+ex.Message);
 
-                EmitErrorEvent(e.Message);
+                EmitErrorEvent(ex.Message);
             }
         }
 
@@ -188,10 +187,9 @@ namespace MusicPlayer.Core
         /// Takes an object so it can serve as a SendOrPostCallback; the argument must be a string
         /// description.
         /// </summary>
-        void EmitErrorEvent(object o)
+        void EmitErrorEvent(object description)
         {
-            string d = (string)o;
-            PlayerEvent.Invoke(this, new Common.PlayerEventArgs(EventType.Error, d));
+            PlayerEvent.Invoke(this, new Common.PlayerEventArgs(EventType.Error, (string)description));
         }
 
         /// <summary>
@@ -201,8 +199,7 @@ namespace MusicPlayer.Core
         private void OnErrorOccurred(object sender, PlayerErrorOccurredEventArgs e)
         {
             Log.Debug("MUSIC_PLAYER", "ThreadId: " + Thread.CurrentThread.ManagedThreadId + "Error Occured: " + e.Error);
-            var x = new System.Threading.SendOrPostCallback(EmitErrorEvent);
-            NUISynchronizationContext.InvokeOnNUIThread(x, GetErrorDescription(e.Error));
+            NUISynchronizationContext.InvokeOnNUIThread(EmitErrorEvent, GetErrorDescription(e.Error));
         }
 
         /// <summary>

@@ -55,8 +55,7 @@ namespace MusicPlayer.Core
         /// </summary>
         private void OnShowDetails(object sender, DetailOperationEventHandlerArgs e)
         {
-            TrackDetailViewModel trackDetailViewModel = new TrackDetailViewModel(e.MediaId);
-            TrackDetailView detailView = new TrackDetailView(trackDetailViewModel);
+            new TrackDetailView(new TrackDetailViewModel(e.MediaId));
         }
 
         public static PlaybackHelper Instance

@@ -1,4 +1,4 @@
-using global::System;
+using System;
 using Tizen;
 using Tizen.Multimedia;
 using MusicPlayer.Common;
@@ -11,7 +11,7 @@ namespace MusicPlayer.Core
     /// </summary>
     internal class PlayerController
     {
-        private static PlayerController instance = instance ?? (instance = new PlayerController());
+        private static readonly PlayerController instance = new PlayerController();
         private readonly MusicPlayer musicPlayer;
         private string uri;
 

@@ -61,7 +61,7 @@ namespace MusicPlayer.Views
                 Direction = FlexLayout.FlexDirection.Column,
                 ItemsAlignment = FlexLayout.AlignmentType.FlexStart,
                 Justification = FlexLayout.FlexJustification.FlexStart,
-                Padding = (DeviceInfo.IsPortrait ? new Extents((ushort)PortraitPadding,(ushort)PortraitPadding,0,0 ) : new Extents((ushort)LayoutPadding,(ushort)LayoutPadding,0,0)).SpToPx()
+                Padding = (DeviceInfo.IsPortrait ? new Extents(PortraitPadding,PortraitPadding,0,0 ) : new Extents(LayoutPadding,LayoutPadding,0,0)).SpToPx()
             };
             Layout = layout;
             topView = AddTopView();
@@ -91,11 +91,11 @@ namespace MusicPlayer.Views
         }
 
         #region Top View 
-        Button CreateButton(string url)
+        Button CreateButton(string text)
         {
             var button = new Button ("TextButton")
             {
-                Text = url,
+                Text = text,
                 IsEnabled = false,
             };
             return button;
@@ -211,13 +211,13 @@ namespace MusicPlayer.Views
             }
             else if (currentViewType == OperationViewType.AddToCurrentPlaylist)
             {
-                bool added = viewModel.AddMediaToPlaylist(SelectedItemList);
+                viewModel.AddMediaToPlaylist(SelectedItemList);
                 ClearSelectionAndRemove();
 
             }
             else if (currentViewType == OperationViewType.RemoveFromCurrentPlaylist)
             {
-                bool removed = viewModel.RemoveMediaFromPlaylist(SelectedItemList);
+                viewModel.RemoveMediaFromPlaylist(SelectedItemList);
                 ClearSelectionAndRemove();
             }
         }
@@ -243,7 +243,7 @@ namespace MusicPlayer.Views
                     LinearOrientation = LinearLayout.Orientation.Horizontal,
                     HorizontalAlignment = HorizontalAlignment.Begin,
                     VerticalAlignment = VerticalAlignment.Center,
-                    Padding = (DeviceInfo.IsPortrait ? new Extents((ushort)PortraitPadding,(ushort)PortraitPadding, 34, 34) : new Extents((ushort)LayoutPadding,(ushort)LayoutPadding,34, 34)).SpToPx()
+                    Padding = (DeviceInfo.IsPortrait ? new Extents(PortraitPadding,PortraitPadding, 34, 34) : new Extents(LayoutPadding,LayoutPadding,34, 34)).SpToPx()
                 },
             };
              Add(selAllView);
