@@ -77,8 +77,7 @@ namespace MainAccount
                 window.Resized -= OnWindowResized;
                 Bundle bundle = new Bundle();
                 bundle.AddItem("WIDGET_ACTION", "POP");
-                var contentInfo = bundle.Encode();
-                SetContentInfo(contentInfo);
+                SetContentInfo(bundle.Encode());
             };
             navigator.Push(viewManager.GetContentPage());
             // Subscribed after viewManager is built, so the handler never sees it unset.

@@ -65,7 +65,7 @@ namespace MainAccount
             {
                 WidthSpecification = Window.Instance.Size.Width - 175.SpToPx()
             };
-            title.PixelSize = (float)40.SpToPx();
+            title.PixelSize = 40.SpToPx();
             title.FontFamily = "BreezeSans";
             appBar.TitleContent = title;
             RelativeLayout.SetLeftTarget(appBar.TitleContent, appBar.NavigationContent);
